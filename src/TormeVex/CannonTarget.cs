@@ -1,0 +1,10 @@
+namespace TormeVex
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Marker component with no behaviour of its own.
+	/// </summary>
+	public class CannonTarget : MonoBehaviour { 
+	}
+}
