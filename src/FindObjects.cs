@@ -12,6 +12,7 @@ public class FindObjects : MonoBehaviour {
 		Animator[] objectsInScene = FindObjectsOfType<Animator>();
 		foreach(Animator objectInScene in objectsInScene)
 		{
+			Debug.Log(objectInScene.name);
 		}
 	}
 

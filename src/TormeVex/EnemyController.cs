@@ -86,6 +86,7 @@ namespace TormeVex
       for (int i = 0; i < allChildren.Length; i++)
       {
         MeshRenderer child = allChildren[i];
+        child.material.color = color;
       }
     }
 

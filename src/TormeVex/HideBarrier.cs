@@ -111,7 +111,6 @@ namespace TormeVex {
 						}
 					}
 				} else {
-					alreadyReactedToAlarm = false;
 					if (alreadyReactedToAlarm && resetAfterAlarm) {
 						if (closedBeforeAlarm) {
 							CloseBarrier(callerID, 1);
@@ -119,6 +118,7 @@ namespace TormeVex {
 							OpenBarrier(callerID, 1);
 						}
 					}
+					alreadyReactedToAlarm = false;
 				}
 			}
 

@@ -74,6 +74,7 @@ namespace TormeVex
 
         public void SetInteractive(bool state)
         {
+            uiParent.transform.FindChild("PausePanel").FindChild("Input Name").GetComponent<InputField>().interactable = state;
         }
 
 

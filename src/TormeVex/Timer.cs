@@ -92,6 +92,14 @@ namespace TormeVex
 					
 					// Example: 125.7 seconds shows "2:05".
 					timerField.text = String.Empty + minutes + ":" + seconds.ToString("00");
+
+					if (gameUI && showPizzaTimer) {
+						// One minute indicator per elapsed minute; the seconds fill the dial.
+						for (int minuteIndex=0; minuteIndex<5; minuteIndex++) {
+							minuteIndicators[minuteIndex].SetActive(minuteIndex < minutes);
+						}
+						secondIndicator.fillAmount = seconds / 60f;
+					}
 				}
 			}
 		}

@@ -272,6 +272,8 @@ namespace TormeVex
 
         void ElevateSwitch()
         {
+            atBaseLevel = false;
+            transform.position = new Vector3(transform.position.x, startElevation + 1, transform.position.z);
         }
         void DrawLineToGate()
         {

@@ -71,7 +71,12 @@ namespace TormeVex
 		}
 
 		protected bool DetectPlayer() {
-			bool detected = (PlayerDistance() < detectionDistance) && WithinViewCone();
+			// Recorded for TowerMonitor: the flattened direction from "Moving" to the player.
+			distanceFromPlayer = PlayerDistance();
+			Vector3 playerDirection = Vector3.Scale(player.transform.position - moving.transform.position, new Vector3(1, 0, 1));
+			vectorAngle = Quaternion.LookRotation(playerDirection).eulerAngles.y;
+			diffDegree = Vector3.Angle(Vector3.Scale(moving.transform.forward, new Vector3(1, 0, 1)), playerDirection);
+			bool detected = (distanceFromPlayer < detectionDistance) && WithinViewCone();
 			if (detected){
 				dumpManager.AlarmOn();
 			}
