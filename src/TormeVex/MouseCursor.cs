@@ -22,7 +22,7 @@ namespace TormeVex
         {
             // Visible while paused and hidden during play, using the pause state at the time of
             // the call.
-            Cursor.visible = !GameTime.IsPaused;
+            Cursor.visible = GameTime.IsPaused;
         }
 
     }
