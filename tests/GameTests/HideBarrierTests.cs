@@ -8,20 +8,20 @@ namespace GameTests {
 		[Fact]
 		public void OpensClosesAndTogglesWithSounds() {
 			Manager();
-			HideBarrier gate = Gate(At(0, 10));
+			HideBarrier gate = Gate(At(0, 10), GateState.open);
 			string log = Logged(() => Engine.Step());
-			Assert.True(gate.CurrentState());
-			Assert.DoesNotContain("play", log);
-			log = Logged(() => gate.OpenBarrier(1, 1));
 			Assert.False(gate.CurrentState());
-			Assert.Contains("play open_gate", log);
-			log = Logged(() => gate.ToggleBarrier(1, 1));
+			Assert.DoesNotContain("play", log);
+			log = Logged(() => gate.CloseBarrier(1, 1));
 			Assert.True(gate.CurrentState());
 			Assert.Contains("play close_gate", log);
-			gate.ToggleBarrier(1, 1);
+			log = Logged(() => gate.ToggleBarrier(1, 1));
 			Assert.False(gate.CurrentState());
-			gate.CloseBarrier(1, 1);
+			Assert.Contains("play open_gate", log);
+			gate.ToggleBarrier(1, 1);
 			Assert.True(gate.CurrentState());
+			gate.OpenBarrier(1, 1);
+			Assert.False(gate.CurrentState());
 		}
 
 		[Fact]

@@ -41,8 +41,7 @@ namespace GameTests {
 			MenuController noDelay = Add<MenuController>("No delay");
 			noDelay.autoLoadAfterSeconds = 0;
 			noDelay.autoLoadLevelName = "Other";
-			Engine.Run(2);
-			Assert.Equal("", Application.loadedLevelName);
+			Assert.DoesNotContain("load level", Logged(() => Engine.Run(2)));
 			MenuController auto = Add<MenuController>("Auto");
 			auto.autoLoadAfterSeconds = 1;
 			auto.autoLoadLevelName = "Intro";

@@ -21,6 +21,8 @@ namespace GameTests {
 			Assert.InRange(moving.localRotation.eulerAngles.y, 43, 45.01f);
 			Engine.Run(0.5f);
 			Assert.InRange(moving.localRotation.eulerAngles.y, 20, 24);
+			player.transform.position = At(0, -5);
+			Engine.Step();
 			Assert.False(manager.alarmPlaying);
 
 			player.transform.position = At(3, 5);
