@@ -109,7 +109,7 @@ namespace UnityEngine {
 		bool hasPath;
 
 		public float speed { get; set; } = 3.5f;
-		public Vector3 destination { get { return target; } set { SetDestination(value); } }
+		public Vector3 destination { get { return target; } }
 
 		public bool SetDestination(Vector3 target) {
 			this.target = target;

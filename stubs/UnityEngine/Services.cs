@@ -191,7 +191,7 @@ namespace UnityEngine {
 
 	// Every collider is a sphere about its transform.
 	public static class Physics {
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public static Vector3 gravity { get; } = new Vector3(0, -9.81f, 0);
 
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask) {
 			return Engine.Colliders().Any(c => (layerMask & 1 << c.gameObject.layer) != 0 && (c.transform.position - position).magnitude < radius + c.Radius);
