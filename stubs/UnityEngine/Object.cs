@@ -65,7 +65,7 @@ namespace UnityEngine {
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
-			return Engine.Scene().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+			return Engine.Active<T>();
 		}
 
 		//-------------------------------------------------

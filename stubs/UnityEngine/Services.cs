@@ -194,7 +194,7 @@ namespace UnityEngine {
 		public static Vector3 gravity { get; } = new Vector3(0, -9.81f, 0);
 
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask) {
-			return Engine.Colliders().Any(c => (layerMask & 1 << c.gameObject.layer) != 0 && (c.transform.position - position).magnitude < radius + c.Radius);
+			return Engine.Active<Collider>().Any(c => (layerMask & 1 << c.gameObject.layer) != 0 && (c.transform.position - position).magnitude < radius + c.Radius);
 		}
 
 		// The nearest collider on the ray; one that holds the origin is skipped.
@@ -202,7 +202,7 @@ namespace UnityEngine {
 			hitInfo = new RaycastHit();
 			Vector3 ray = direction.normalized;
 			float nearest = maxDistance;
-			foreach (Collider collider in Engine.Colliders()) {
+			foreach (Collider collider in Engine.Active<Collider>()) {
 				Vector3 offset = origin - collider.transform.position;
 				float radius = collider.Radius;
 				float along = Vector3.Dot(offset, ray);
