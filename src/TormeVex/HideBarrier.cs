@@ -99,10 +99,10 @@ namespace TormeVex {
 					// stopped.
 					if (!alreadyReactedToAlarm) {
 						alreadyReactedToAlarm = true;
+						closedBeforeAlarm = CurrentState();
 						// Barriers farther than alarmDetectionRadius from the player ignore the
 						// alarm.
 						if (PlayerInRange()) {
-							closedBeforeAlarm = CurrentState();
 							if (closeOnAlarm) {
 								CloseBarrier(callerID, 1);
 							} else {

@@ -82,16 +82,16 @@ namespace GameTests {
 			HideBarrier closing = Gate(At(0, 20), GateState.open);
 			closing.reactToAlarm = true;
 			closing.closeOnAlarm = true;
-			HideBarrier far = Gate(At(0, 30), GateState.open);
+			HideBarrier far = Gate(At(0, 30));
 			far.reactToAlarm = true;
-			far.closeOnAlarm = true;
+			far.resetAfterAlarm = true;
 			far.alarmDetectionRadius = 5;
 			Engine.Step();
 			manager.AlarmOn();
 			Engine.Step();
 			Assert.False(opening.CurrentState());
 			Assert.True(closing.CurrentState());
-			Assert.False(far.CurrentState());
+			Assert.True(far.CurrentState());
 
 			opening.CloseBarrier(7, 1);
 			Engine.Step();
@@ -99,6 +99,7 @@ namespace GameTests {
 			opening.OpenBarrier(7, 1);
 			Engine.Run(1.1f);
 			Assert.True(opening.CurrentState());
+			Assert.True(far.CurrentState());
 		}
 	}
 }
