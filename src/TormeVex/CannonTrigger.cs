@@ -203,6 +203,7 @@ namespace TormeVex
 			
 			if(removeCannonBalls)
 			{
+				cannonBalls.Remove(other.GetComponent<Rigidbody>());
 				Destroy(other.gameObject);
 			}
 			else

@@ -40,6 +40,8 @@ namespace GameTests {
 			Assert.Contains("Cannon ball shot at angle 39.4", log);
 			Assert.InRange(cannon.duration, 1.1f, 1.4f);
 			Assert.False(ball);
+			Engine.Step();
+			Assert.Equal(0, cannon.cannonBallsInScene);
 		}
 
 		[Fact]
