@@ -307,6 +307,7 @@ namespace TormeVex
             if (returnPathTarget == Vector3.zero)
             {
               NextWayPoint();
+              currentWayPoint = currentWayPoint % defaultWayPoints.Length;
               returnPathTarget = defaultWayPoints[currentWayPoint].transform.position;
             }
             else
@@ -402,22 +403,18 @@ namespace TormeVex
         }
         else
         {
-          // Turn time is the wait minus one pause. The turns sweep out and back twice the total
+          // Turn time is the wait minus both pauses. The turns sweep out and back twice the total
           // angle at even speed, with a pause at each turning point.
-          float remainingTime = waypoint.timeToWait - waypoint.waitOnTurn;
+          float remainingTime = waypoint.timeToWait - 2 * waypoint.waitOnTurn;
           if(remainingTime > 0)
           {
             float totalRotation = Mathf.Abs(waypoint.rotateLeft) + Mathf.Abs(waypoint.rotateRight);
             float rotationSpeed = totalRotation * 2 / remainingTime;
-            float rotationDirection = 1;
-            if (waypoint.rotateLeft > 0)
-            {
-              rotationDirection = -1;
-            }
-            // Example: left 90, right 90, wait 10, pause 2. remainingTime is 8, the speed is 45
-            // degrees a second, the left leg lasts 4 and the right leg 2.
+            float rotationDirection = -1;
+            // Example: left 90, right 90, wait 10, pause 2. remainingTime is 6, the speed is 60
+            // degrees a second, the left leg lasts 3 and the right leg 3.
             leftTurnDuration = (waypoint.rotateLeft / totalRotation) * remainingTime;
-            rightTurnDuration = remainingTime - leftTurnDuration - waypoint.waitOnTurn;
+            rightTurnDuration = remainingTime - leftTurnDuration;
             float firstWaitStart = leftTurnDuration / 2;
             float firstWaitEnd = firstWaitStart + waypoint.waitOnTurn;
             float secondWaitStart = firstWaitEnd + leftTurnDuration / 2 + rightTurnDuration / 2;
@@ -436,7 +433,7 @@ namespace TormeVex
               }
               else
               {
-                // second turn right
+                // turn back left
                 turnVelocity = rotationSpeed * rotationDirection;
               }
             }
@@ -447,7 +444,7 @@ namespace TormeVex
             }
             else if (time >= firstWaitEnd)
             {
-              // second turn left
+              // turn right
               turnVelocity = rotationSpeed * rotationDirection * -1;
             }
             else if (time >= firstWaitStart)
@@ -457,7 +454,7 @@ namespace TormeVex
             }
             else
             {
-              // first turn right
+              // first turn left
               turnVelocity = rotationSpeed * rotationDirection;
             }
             

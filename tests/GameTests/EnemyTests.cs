@@ -47,31 +47,61 @@ namespace GameTests {
 
 		[Fact]
 		public void SkipsEmptyWayPointsAndMakesOneWhenItHasNone() {
-			Manager();
+			GameObject player = Placed("Player", At(0, -50), typeof(SphereCollider));
+			player.tag = "Player";
+			Manager(player);
 			GameObject[] points = WayPoints(At(0, 0), At(0, 3));
 			EnemyController guard = Guard(points[0], null, points[1]);
 			EnemyController lone = Opponent<EnemyController>(At(10, 0), typeof(NavMeshAgent));
 			Assert.Equal(new int[] { 2, 0, 2 }, Visits(guard, 1.5f).Take(3));
 			Assert.Equal("Auto generated waypoint", Assert.Single(lone.defaultWayPoints).name);
 			Assert.Equal(At(10, 0), lone.transform.position);
+
+			// Seen, chased and lost: the lone guard goes back to the waypoint it made.
+			player.transform.position = At(10, 8);
+			Engine.Run(0.5f);
+			Assert.NotEqual(At(10, 0), lone.transform.position);
+			player.transform.position = At(10, -60);
+			Engine.Run(3);
+			Assert.True((lone.transform.position - At(10, 0)).magnitude < 0.2f);
 		}
 
 		[Fact]
 		public void LooksAroundAtAWayPointForItsWait() {
 			Manager();
-			GameObject[] points = WayPoints(At(0, 0), At(0, 6));
-			WayPoint wait = points[1].GetComponent<WayPoint>();
-			wait.timeToWait = 2;
-			wait.rotateLeft = 90;
-			wait.rotateRight = 90;
-			EnemyController guard = Guard(points);
-			Engine.Run(1);
-			float yaw = guard.transform.eulerAngles.y;
+			EnemyController even = Looking(At(0, 0), 60, 60, 0.5f);
+			EnemyController rightOnly = Looking(At(20, 0), 0, 90, 0);
+			// The farthest each guard looks left (below 0) and right while it stands on its waypoint.
+			float[] left = { 0, 0 }, right = { 0, 0 };
+			EnemyController[] guards = { even, rightOnly };
+			for (float time = 0; time < 3.4f; time += 0.02f) {
+				Engine.Step();
+				for (int i = 0; i < 2; i++) {
+					Transform guard = guards[i].transform;
+					if ((guard.position - guards[i].defaultWayPoints[1].transform.position).magnitude < 0.01f) {
+						float yaw = guard.eulerAngles.y > 180 ? guard.eulerAngles.y - 360 : guard.eulerAngles.y;
+						left[i] = Math.Min(left[i], yaw);
+						right[i] = Math.Max(right[i], yaw);
+					}
+				}
+			}
+			Assert.InRange(left[0], -63, -57);
+			Assert.InRange(right[0], 57, 63);
+			Assert.InRange(left[1], -3, 0);
+			Assert.InRange(right[1], 87, 93);
 			Engine.Run(0.5f);
-			Assert.Equal(At(0, 6), guard.transform.position);
-			Assert.NotEqual(yaw, guard.transform.eulerAngles.y, 0);
-			Engine.Run(1.5f);
-			Assert.True(guard.transform.position.z < 5);
+			Assert.True(even.transform.position.z < 5);
+		}
+
+		// A guard that walks from start to 6 ahead and looks around there for 3 seconds.
+		static EnemyController Looking(Vector3 start, float rotateLeft, float rotateRight, float waitOnTurn) {
+			GameObject[] points = WayPoints(start, start + At(0, 6));
+			WayPoint wait = points[1].GetComponent<WayPoint>();
+			wait.timeToWait = 3;
+			wait.rotateLeft = rotateLeft;
+			wait.rotateRight = rotateRight;
+			wait.waitOnTurn = waitOnTurn;
+			return Guard(points);
 		}
 
 		[Fact]
