@@ -32,7 +32,7 @@ namespace TormeVex
         private float rotationSpeed = 45;
         private float currentRotation;
         /// <summary>
-        /// Gate lines take their colour by index, so only five gates per switch get a colour here.
+        /// Gate lines take their first colour by index; after five gates the colours repeat.
         /// </summary>
         private Color[] colors = { Color.red, Color.green, Color.yellow, Color.cyan, Color.grey };
         private bool debugRotateSwitches = true;
@@ -294,7 +294,7 @@ namespace TormeVex
                         GameObject line = (GameObject)Instantiate(Resources.Load("SwitchToGateLine", typeof(GameObject)), Vector3.zero, Quaternion.identity);
                         lines[i] = line;
                         SwitchGateLine lineScript = line.GetComponent<SwitchGateLine>();
-                        lineScript.DrawLineToGate(fromPosition, toPositionSmoothed, colors[i]);
+                        lineScript.DrawLineToGate(fromPosition, toPositionSmoothed, colors[i % colors.Length]);
                     }
                     else
                     {

@@ -1,3 +1,4 @@
+using System.Linq;
 using TormeVex;
 using UnityEngine;
 using Xunit;
@@ -84,6 +85,13 @@ namespace GameTests {
 			Engine.Run(1);
 			Assert.InRange(one, 21, 24);
 			Assert.InRange(toggle.transform.eulerAngles.y - one, 43, 47);
+
+			// Six gates: the line colours repeat after five.
+			Engine.Reset();
+			Manager();
+			Switch(At(5, 0), Enumerable.Range(0, 6).Select(i => Gate(At(i * 5, 30)).gameObject).ToArray());
+			Engine.Step();
+			Assert.Equal(6, Object.FindObjectsOfType<SwitchGateLine>().Length);
 		}
 	}
 }
