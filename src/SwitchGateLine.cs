@@ -59,7 +59,11 @@ public class SwitchGateLine : MonoBehaviour {
 
         List<Vector3> path = CalculatePath(startPos, endPos);
 
-        lineRenderer = gameObject.AddComponent<LineRenderer>();
+        // An object holds one renderer only, so a later call reuses the one already there.
+        lineRenderer = gameObject.GetComponent<LineRenderer>();
+        if (lineRenderer == null) {
+            lineRenderer = gameObject.AddComponent<LineRenderer>();
+        }
 
         lineRenderer.SetWidth(0.3f, 0.3f);
         lineRenderer.SetVertexCount(path.Count);

@@ -29,6 +29,9 @@ namespace GameTests {
 			Assert.Equal(Color.red, material.color);
 			line.ChangeColor(Color.yellow);
 			Assert.Equal(Color.yellow, material.color);
+			// Drawn again: the object's one renderer shows the new line.
+			line.DrawLineToGate(path[0], path[2], Color.green);
+			Assert.Equal(Color.green, line.GetComponent<LineRenderer>().material.color);
 		}
 
 		[Fact]
