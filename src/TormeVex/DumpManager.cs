@@ -97,11 +97,12 @@ namespace TormeVex {
 
             // MouseCursor Object (user interface element) attached to DumpManager
             mouseCursor = GetComponent<MouseCursor>();
-            // A missing cursor is only logged. The next line still dereferences it.
+            // A missing cursor is only logged.
             if (mouseCursor == null) {
                 UnityEngine.Debug.LogError("No mouse cursor component found.");
+            } else {
+                mouseCursor.HideMouseCursor();
             }
-            mouseCursor.HideMouseCursor();
         }
 
         // This should be under main menu management
