@@ -56,17 +56,15 @@ namespace TormeVex
 		private void SetLabels(string levelName) {
 			//create label for PlayerPrefs
 			playerNameLabel = "PlayerName_" + levelName + "_";
-			// Replace returns a new string that is discarded here, so the labels still contain any
-			// spaces.
-			playerNameLabel.Replace(" ", String.Empty);
+			playerNameLabel = playerNameLabel.Replace(" ", String.Empty);
 			Debug.Log("HighScore: PlayerNameLabel:" + playerNameLabel);
 			
 			playerTimeLabel = "PlayerTime_" + levelName + "_";
-			playerTimeLabel.Replace(" ", String.Empty);
+			playerTimeLabel = playerTimeLabel.Replace(" ", String.Empty);
 			Debug.Log("HighScore: PlayerTimeLabel:" + playerTimeLabel);
 			
 			highScoreLabel = "HighScoreListEntries_" + levelName;
-			highScoreLabel.Replace(" ", String.Empty);
+			highScoreLabel = highScoreLabel.Replace(" ", String.Empty);
 			Debug.Log ("HighScore: HighScoreLabel:" + highScoreLabel);
 		}
 		
