@@ -91,7 +91,9 @@ namespace TormeVex
 					timerUI = GameObject.FindGameObjectWithTag("TimerUI");
 					
 					// Example: 125.7 seconds shows "2:05".
-					timerField.text = String.Empty + minutes + ":" + seconds.ToString("00");
+					if (timerField) {
+						timerField.text = String.Empty + minutes + ":" + seconds.ToString("00");
+					}
 
 					if (gameUI && showPizzaTimer) {
 						// One minute indicator per elapsed minute; the seconds fill the dial.
