@@ -117,6 +117,7 @@ namespace TormeVex
 				// The instantiated copy becomes the pivot, placed at this transform's position and
 				// rotation.
 				GameObject gameObject = (GameObject) GameObject.Instantiate(moveObject, this.transform.position, this.transform.rotation);
+				DestroyImmediate(moveObject);
 				gameObject.name = "Moving";
 				gameObject.transform.parent = this.transform;
 				Debug.Log ("added transform Moving");
