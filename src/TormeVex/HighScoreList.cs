@@ -160,11 +160,17 @@ namespace TormeVex
         /// </summary>
         public void AddPlayerName()
         {
+            // The name field is interactive only from ShowHighScoreList until a name is added, so
+            // each shown score is added once.
+            if (!uiParent.transform.FindChild("PausePanel").FindChild("Input Name").GetComponent<InputField>().interactable)
+            {
+                return;
+            }
+            SetInteractive(false);
+
             // Read when the button is pressed; an empty field is passed to AddEntry unchanged.
             string playerName = this.GetPlayerName();
 
-            // Before ShowHighScoreList runs, currentScore is 0. Every call passes the score to
-            // AddEntry again.
             this.levelHighScore.AddEntry(playerName, currentScore);
 
             // Saved after adding, so the stored list includes the new entry.
