@@ -279,7 +279,7 @@ namespace TormeVex
             
             // Angle 45, distance 10, elevation 0: tan = 1, so sqrt(9.81 * 10 * 2 / 2) = 9.90 m/s.
             // NaN if the denominator's root argument is negative.
-            float velocity = Mathf.Sqrt(gravity) * Mathf.Sqrt(distance) * Mathf.Sqrt(angleTangent * angleTangent + 1) / Mathf.Sqrt(2 * angleTangent - 2 * gravity * elevation / distance);
+            float velocity = Mathf.Sqrt(gravity) * Mathf.Sqrt(distance) * Mathf.Sqrt(angleTangent * angleTangent + 1) / Mathf.Sqrt(2 * angleTangent - 2 * elevation / distance);
             
             return velocity;
         }
