@@ -477,6 +477,11 @@ namespace TormeVex
       Debug.Log("Toggled Waypoint visibility");
       foreach (GameObject waypoint in defaultWayPoints)
       {
+        // Empty route entries are skipped, as on patrol.
+        if (waypoint == null)
+        {
+          continue;
+        }
         if (dumpManager.hideWayPoints)
         {
           waypoint.SetActive(false);
