@@ -224,7 +224,7 @@ namespace TormeVex
                     // Keeps the angle within 0 to 360 so it does not grow without bound.
                     currentRotation = currentRotation % 360;
                 }
-                transform.eulerAngles = new Vector3(transform.rotation.x, currentRotation, transform.rotation.z);
+                transform.eulerAngles = new Vector3(transform.eulerAngles.x, currentRotation, transform.eulerAngles.z);
             }
         }
 
@@ -235,7 +235,10 @@ namespace TormeVex
             {
                 ElevateSwitch();
                 ChangeGate();
-                audioSource.Play();
+                if (audioSource != null)
+                {
+                    audioSource.Play();
+                }
             }
         }
 
