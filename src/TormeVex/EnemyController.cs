@@ -308,6 +308,7 @@ namespace TormeVex
             {
               NextWayPoint();
               currentWayPoint = currentWayPoint % defaultWayPoints.Length;
+              SkipEmptyWaypoints();
               returnPathTarget = defaultWayPoints[currentWayPoint].transform.position;
             }
             else

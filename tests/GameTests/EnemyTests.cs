@@ -64,6 +64,13 @@ namespace GameTests {
 			player.transform.position = At(10, -60);
 			Engine.Run(3);
 			Assert.True((lone.transform.position - At(10, 0)).magnitude < 0.2f);
+
+			// So does the guard with the empty entry, past it.
+			player.transform.position = guard.transform.position + guard.transform.forward * 5;
+			Engine.Run(0.2f);
+			player.transform.position = At(0, -60);
+			Engine.Run(10);
+			Assert.NotEmpty(Visits(guard, 3));
 		}
 
 		[Fact]
