@@ -23,7 +23,7 @@ namespace TormeVex
         void Start()
         {
 
-            string scoreEntrieNames = string.Empty;
+            string scoreEntryPositions = string.Empty;
             string scoreEntryTexts = string.Empty;
             string scoreEntryTimes = string.Empty;
 
@@ -31,7 +31,7 @@ namespace TormeVex
             // shownEntries rows, then a blank line), so rows line up across the three panels.
             foreach (string levelName in levelNames)
             {
-                scoreEntrieNames += "\n";
+                scoreEntryPositions += "\n";
                 scoreEntryTexts += string.Empty + levelName + "\n";
                 scoreEntryTimes += "\n";
 
@@ -45,10 +45,10 @@ namespace TormeVex
 
                 Debug.Log("HighScoreTexts: " + entryStrings);
 
-                scoreEntrieNames += entryStrings[0];
+                scoreEntryPositions += entryStrings[0];
                 scoreEntryTexts += entryStrings[1];
                 scoreEntryTimes += entryStrings[2];
-                scoreEntrieNames += "\n";
+                scoreEntryPositions += "\n";
                 scoreEntryTexts += "\n";
                 scoreEntryTimes += "\n";
             }
@@ -58,11 +58,11 @@ namespace TormeVex
             Text panelText1 = transform.FindChild("HighScorePanel1").GetComponent<Text>();
             Text panelText2 = transform.FindChild("HighScorePanel2").GetComponent<Text>();
             Text panelText3 = transform.FindChild("HighScorePanel3").GetComponent<Text>();
-            panelText1.text = scoreEntrieNames;
+            panelText1.text = scoreEntryPositions;
             panelText2.text = scoreEntryTexts;
             panelText3.text = scoreEntryTimes;
 
-            Debug.Log("HighScore 1: " + scoreEntrieNames);
+            Debug.Log("HighScore 1: " + scoreEntryPositions);
             Debug.Log("HighScore 2: " + scoreEntryTexts);
             Debug.Log("HighScore 3: " + scoreEntryTimes);
         }

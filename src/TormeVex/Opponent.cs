@@ -116,12 +116,12 @@ namespace TormeVex
 				GameObject moveObject = new GameObject();
 				// The instantiated copy becomes the pivot, placed at this transform's position and
 				// rotation.
-				GameObject gameObject = (GameObject) GameObject.Instantiate(moveObject, this.transform.position, this.transform.rotation);
+				GameObject movingObject = (GameObject) GameObject.Instantiate(moveObject, this.transform.position, this.transform.rotation);
 				DestroyImmediate(moveObject);
-				gameObject.name = "Moving";
-				gameObject.transform.parent = this.transform;
+				movingObject.name = "Moving";
+				movingObject.transform.parent = this.transform;
 				Debug.Log ("added transform Moving");
-				moving = gameObject.transform;
+				moving = movingObject.transform;
 			}
 
 			//if viewCone doesn't exist add one
@@ -164,15 +164,15 @@ namespace TormeVex
 		/// resourceName + "Generated", the name the lookups and removal search for.
 		/// </summary>
 		protected RectTransform AddChild(Transform parent, string resourceName){
-			RectTransform coneObjectTransform = (RectTransform) GameObject.Instantiate(
+			RectTransform childTransform = (RectTransform) GameObject.Instantiate(
 				Resources.Load(resourceName, typeof(RectTransform)), 
 				parent.transform.position, 
 				parent.transform.rotation);
 			
-			coneObjectTransform.transform.parent = parent.transform;
-			coneObjectTransform.name = resourceName + "Generated";
+			childTransform.transform.parent = parent.transform;
+			childTransform.name = resourceName + "Generated";
 			
-			return coneObjectTransform;
+			return childTransform;
 		}
 
 		/// <summary>
@@ -218,13 +218,13 @@ namespace TormeVex
 			 
 			// The cone is split evenly either side of forward, so viewAngle 90 accepts players up
 			// to 45 degrees off.
-			float viewAngle2 = viewAngle/2;
+			float halfViewAngle = viewAngle/2;
 			Vector3 playerDirection = (player.transform.position - moving.transform.position);
 			
 			//Angle between Enemy Forward direction and Player, flattened
-			float angle = Vector3.Angle(XYOnly(moving.transform.forward), XYOnly(playerDirection));
+			float angle = Vector3.Angle(XZOnly(moving.transform.forward), XZOnly(playerDirection));
 
-			bool withinViewCone = angle < viewAngle2;
+			bool withinViewCone = angle < halfViewAngle;
 			return withinViewCone;
 		}
 
@@ -239,9 +239,9 @@ namespace TormeVex
 		}
 
 		/// <summary>
-		/// Despite the name, this keeps x and z and zeroes y.
+		/// Keeps x and z and zeroes y.
 		/// </summary>
-		Vector3 XYOnly(Vector3 vectorToFlatten)
+		Vector3 XZOnly(Vector3 vectorToFlatten)
 		{
 			Vector3 flatFactor = new Vector3(1f, 0f, 1f);
 			return Vector3.Scale(vectorToFlatten, flatFactor);

@@ -251,12 +251,12 @@ namespace TormeVex
 			float moveDistance = moveVector.magnitude;
 
 			// Crumbs are placed at y 0 to sit on the ground.
-			float delta = Mathf.Abs(GameTime.time);
-			if (delta > lastBreadcrumbTime && moveDistance > 1f) {
+			float now = Mathf.Abs(GameTime.time);
+			if (now > lastBreadcrumbTime && moveDistance > 1f) {
 				GameObject newBreadCrumb =  GameObject.Instantiate(breadcrumb,
 				                                                   new Vector3(transform.position.x, 0, transform.position.z), 
 				                                                   Quaternion.identity) as GameObject;
-				lastBreadcrumbTime = delta;
+				lastBreadcrumbTime = now;
 				lastBreadcrumbPositon = transform.position;
 				
 				dumpManager.breadcrumbs.Add(newBreadCrumb);

@@ -167,7 +167,7 @@ namespace TormeVex
             float rotation = rotationSpeed;
             if (allObstacles.Count > 0)
             {
-                int allClosedCount = 0;
+                int openGateCount = 0;
                 for (int i = 0; i < allObstacles.Count; i++)
                 {
 
@@ -182,7 +182,7 @@ namespace TormeVex
                         // the spin.
                         if (barrier.CurrentState() == false)
                         {
-                            allClosedCount++;
+                            openGateCount++;
                             if (barrier.WillCloseAgain())
                             {
                                 lineScript.Pulse();
@@ -207,7 +207,7 @@ namespace TormeVex
                         }
                     }
                 }
-                rotation = allClosedCount * rotationSpeed;
+                rotation = openGateCount * rotationSpeed;
             }
 
             if (debugRotateSwitches)
