@@ -54,9 +54,6 @@ public class SwitchGateLine : MonoBehaviour {
     //-------------------------------------------------
     public void DrawLineToGate(Vector3 startPos, Vector3 endPos, Color color) {
 
-        Color c1 = Color.green;
-        Color c2 = Color.green;
-
         List<Vector3> path = CalculatePath(startPos, endPos);
 
         // An object holds one renderer only, so a later call reuses the one already there.

@@ -302,7 +302,6 @@ namespace TormeVex
                 // The minus root gives the flatter of the two solutions: (100 - 19.40) / 98.1 =
                 // 0.822, atan = 39.4 degrees.
                 float angleMin = Mathf.Atan((velocitySquared - Mathf.Sqrt(substitution)) / (gravity * distance));
-                float angleMax = Mathf.Atan((velocitySquared - Mathf.Sqrt(substitution)) / (gravity * distance));
                 
                 Debug.Log("angle : " + angle + " degreed " + (angleMin * Mathf.Rad2Deg));
                 

@@ -118,7 +118,7 @@ namespace TormeVex
                 {
                     scorePosition += string.Empty + entryCount.ToString("00") + ":\n";
                     scoreName += string.Empty + highScoreEntry.PlayerName + "\n";
-                    scoreTime += string.Empty + levelHighScore.SecondsToTimeString(highScoreEntry.PlayerTime) + "\n"; ;
+                    scoreTime += string.Empty + levelHighScore.SecondsToTimeString(highScoreEntry.PlayerTime) + "\n";
                     entryCount++;
                 }
             }

@@ -251,8 +251,7 @@ namespace TormeVex
 		/// Measured from this transform, not from "Moving" or the gun.
 		/// </summary>
 		protected float PlayerDistance() {
-			float distance = Mathf.Infinity;
-			distance = (transform.position - player.transform.position).magnitude;
+			float distance = (transform.position - player.transform.position).magnitude;
 			return distance;
 		}
 
@@ -266,7 +265,6 @@ namespace TormeVex
 			RaycastHit hit;
 			// Cast is limited to 100 units, so a player further away counts as not in sight.
 			if(Physics.Raycast(gun.transform.position, player.transform.position - gun.transform.position, out hit, 100)) {
-				float hitDistance = hit.distance;
 				if (hit.collider.tag == "Player") {
 					return true;
 				} else  {
@@ -304,7 +302,7 @@ namespace TormeVex
 					float horizontalDistance = Vector3.Scale (playerDirection, new Vector3(1,0,1)).magnitude;
 					float playerElevation = player.transform.position.y - gun.transform.position.y;
 
-					float trajectoryAngle = (float)CalculateTrajectoryAngle(launchForce, horizontalDistance, playerElevation);
+					float trajectoryAngle = CalculateTrajectoryAngle(launchForce, horizontalDistance, playerElevation);
 
 					// Negative x pitches the gun up in Unity's left-handed frame.
 					gun.transform.localRotation = Quaternion.Euler(-trajectoryAngle, 0, 0);
@@ -337,13 +335,10 @@ namespace TormeVex
 			}
 
 			// The minus root gives the lower, flatter of the two arcs.
-			var solEquation1 = Mathf.Atan((velocitySquared-Mathf.Sqrt(trajectory))/(gravity * distance));
-			var solEquation2 = Mathf.Atan((velocitySquared-Mathf.Sqrt(trajectory))/(gravity * distance));
-
-			var solutionInRadians = solEquation2;
+			var solutionInRadians = Mathf.Atan((velocitySquared-Mathf.Sqrt(trajectory))/(gravity * distance));
 			
 			// Radians to degrees.
-			var solutionInDegrees = solutionInRadians * 57.29578f;
+			var solutionInDegrees = solutionInRadians * Mathf.Rad2Deg;
 		
 			Debug.Log("Enemy firing angle : "+solutionInRadians+" degreed "+solutionInDegrees);
 

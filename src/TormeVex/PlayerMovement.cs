@@ -110,8 +110,7 @@ namespace TormeVex
 			}
 			
 			// Every ToggleBarrier on the collider switches state each time the trigger is entered.
-			ToggleBarrier[] toggleBarriers = new ToggleBarrier[20]; 
-			toggleBarriers = other.GetComponents<ToggleBarrier>(); 
+			ToggleBarrier[] toggleBarriers = other.GetComponents<ToggleBarrier>(); 
 			for (int t=0; t<toggleBarriers.Length; t++) {
 				ToggleBarrier toggleBarrier = toggleBarriers[t];
 				if (toggleBarrier != null) {

@@ -30,7 +30,6 @@ namespace TormeVex
 		}
 
 		private void Initialize() {
-			startTime = GameTime.time; 
 			// -500 marks "not started": Update sets the real start on its first active frame.
 			startTime = -500; 
 			stopTime = 0;
